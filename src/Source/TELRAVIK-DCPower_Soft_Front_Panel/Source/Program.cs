@@ -75,7 +75,7 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher
                     var latestVersion = new Version();
                     var latestPath = string.Empty;
 
-                    var instrumentStudioSubKeyNames = nationalInstrumentsKey?.GetSubKeyNames().Where(subkey => subkey.StartsWith(InstrumentStudioRegistryKeyPrefix));
+                    var instrumentStudioSubKeyNames = nationalInstrumentsKey?.GetSubKeyNames().Where(subkey => subkey.StartsWith(InstrumentStudioRegistryKeyPrefix, StringComparison.OrdinalIgnoreCase));
                     foreach (var subkey in instrumentStudioSubKeyNames)
                     {
                         var currentVersionKeyPath = Path.Combine(NationalInstrumentsRegistryKey, subkey, CurrentVersionKey);
