@@ -84,10 +84,10 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher
                             var readVersion = currentVersionKey?.GetValue(VersionKey)?.ToString() ?? string.Empty;
                             if (!string.IsNullOrEmpty(readVersion))
                             {
-                                var startsWithVersion = new Version(readVersion);
-                                if (startsWithVersion > latestVersion)
+                                var version = new Version(readVersion);
+                                if (version > latestVersion)
                                 {
-                                    latestVersion = startsWithVersion;
+                                    latestVersion = version;
                                     latestPath = currentVersionKey?.GetValue(PathKey)?.ToString();
                                 }
                             }
@@ -117,12 +117,12 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher
         {
             try
             {
-                using (RegistryKey currentUserKey = Registry.LocalMachine.OpenSubKey(SoftFrontPanelInformation.SfpRegistryKey))
+                using (RegistryKey sfpKey = Registry.LocalMachine.OpenSubKey(SoftFrontPanelInformation.SfpRegistryKey))
                 {
                     // The legacy SFP executable carries the same name as this application.
                     string sfpExecutableName = AppDomain.CurrentDomain.FriendlyName;
 
-                    var instrumentDriverLegacyPath = (string)currentUserKey?.GetValue(LegacyPathKey);
+                    var instrumentDriverLegacyPath = (string)sfpKey?.GetValue(LegacyPathKey);
                     if (instrumentDriverLegacyPath != null)
                     {
                         return Path.Combine(instrumentDriverLegacyPath, sfpExecutableName);
