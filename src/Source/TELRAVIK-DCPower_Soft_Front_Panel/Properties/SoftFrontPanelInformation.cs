@@ -7,7 +7,7 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher.Internal
         /// <summary>
         /// The product family used in InstrumentStudio's Instrument List and Virtual Panel.
         /// </summary>
-        public const string AssemblyName = UnlocalizedInstrumentNames.Vps;
+        public const string ProductFamily = UnlocalizedInstrumentNames.Vps;
 
         public const string SfpRegistryKey = @"SOFTWARE\National Instruments\TELRAVIK-DCPower\SFP";
     }

@@ -36,7 +36,7 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher
                 // If we find InstrumentStudio, start its SFP mode by using the /instrument command line argument to tell InstrumentStudio what to open.
                 if (string.IsNullOrEmpty(argumentsToPass))
                 {
-                    argumentsToPass = $"{InstrumentCommandLineArgument} {SoftFrontPanelInformation.AssemblyName}";
+                    argumentsToPass = $"{InstrumentCommandLineArgument} {SoftFrontPanelInformation.ProductFamily}";
                 }
             }
             else
