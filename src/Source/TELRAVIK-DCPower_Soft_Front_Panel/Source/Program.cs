@@ -153,8 +153,7 @@ namespace NationalInstruments.InstrumentStudio.ApplicationLauncher
                     returnString += $"{argument} ";
                 }
             }
-            returnString = returnString.Trim();
-            return returnString;
+            return returnString.Trim();
         }
     }
 }
